@@ -1,0 +1,7 @@
+namespace executionenv
+{
+    public interface IEnviorment
+    {
+        Task<string> exec(int attemptID, string connectionId);
+    }
+}

@@ -1,0 +1,9 @@
+namespace models
+{
+    public enum Difficulty
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}
