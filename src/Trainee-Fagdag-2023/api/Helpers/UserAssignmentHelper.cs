@@ -35,7 +35,7 @@ namespace helper
         public TestPlatformResponse newUserAssignment(UserAssignment userAssignment)
         {
             _response.data = _impl.newUserAssignment(userAssignment);
-            if (_response != null)
+            if (_response.data != null)
             {
                 _response.status = Status.Success;
             }
