@@ -33,7 +33,6 @@ namespace executionenv
 
             await Cli.Wrap("/bin/touch").WithArguments($"/tmp/jsenv/testClass.js").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
             await Cli.Wrap("/bin/touch").WithArguments($"/tmp/jsenv/testClass.test.js").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
-            await Cli.Wrap("/bin/touch").WithArguments("/tmp/jsenv/package.json").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
 
             string path = "/tmp/jsenv/testClass.js";
             using (StreamWriter writer = new StreamWriter(path))
@@ -78,6 +77,7 @@ namespace executionenv
             }
             finishedResult.attemptID = attempt.id;
             finishedResult.runtime = (long)result.RunTime.TotalMilliseconds;
+            finishedResult.DateExec = DateTime.UtcNow;
 
             _context.tbl_result.Add(finishedResult);
             _context.SaveChanges();
