@@ -42,6 +42,18 @@ namespace api.Tests
         }
 
         [Fact]
+        public async Task attempts_run_at_the_same_time_keep_their_own_code_and_tests()
+        {
+            var (userAssignmentID, languageVersionID) = await factory.seed();
+            var runs = await Task.WhenAll(
+                factory.submit("function add(a, b) { return a + b; }", userAssignmentID, languageVersionID),
+                factory.submit("function add(a, b) { return 0; }", userAssignmentID, languageVersionID));
+
+            Assert.Equal("CORRECT", runs[0].result!.Value.GetProperty("complete").GetString());
+            Assert.Equal("ALL_UNIT_TESTS_FAILED", runs[1].result!.Value.GetProperty("complete").GetString());
+        }
+
+        [Fact]
         public async Task attempt_with_an_unknown_user_assignment_is_refused_and_not_run()
         {
             var (_, languageVersionID) = await factory.seed();

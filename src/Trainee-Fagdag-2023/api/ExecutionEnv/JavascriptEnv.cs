@@ -12,6 +12,7 @@ namespace executionenv
     public class JavascriptEnv : IEnviorment
     {
         private TestPlatformContext _context { get; set; }
+        private string _folder { get; set; } = "/tmp/jsenv"; // a folder of each attempt's own, so that attempts run at once keep their files apart
         public JavascriptEnv(TestPlatformContext context)
         {
             _context = context;
@@ -29,12 +30,13 @@ namespace executionenv
                     (ut.languageID == attempt.languageVersion.languageID) &&
                     (ut.isDeleted == false));
 
-            await Cli.Wrap("/bin/mkdir").WithArguments($"/tmp/jsenv").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync();
+            _folder = $"/tmp/jsenv/{attemptID}";
+            await Cli.Wrap("/bin/mkdir").WithArguments(new[] { "-p", _folder }).WithValidation(CommandResultValidation.None).ExecuteBufferedAsync();
 
-            await Cli.Wrap("/bin/touch").WithArguments($"/tmp/jsenv/testClass.js").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
-            await Cli.Wrap("/bin/touch").WithArguments($"/tmp/jsenv/testClass.test.js").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
+            await Cli.Wrap("/bin/touch").WithArguments($"{_folder}/testClass.js").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
+            await Cli.Wrap("/bin/touch").WithArguments($"{_folder}/testClass.test.js").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync(); // does not complain if file exsist
 
-            string path = "/tmp/jsenv/testClass.js";
+            string path = $"{_folder}/testClass.js";
             using (StreamWriter writer = new StreamWriter(path))
             {
                 writer.WriteLine(unitTest.compileTest);
@@ -99,7 +101,7 @@ namespace executionenv
 
         public async Task<string> execUnitTest(AssignmentUnitTest unitTest)
         {
-            string targetPath = "/tmp/jsenv/package.json";
+            string targetPath = $"{_folder}/package.json";
             string packageContent = @"{""name"": ""jsenv"", ""version"": ""1.0.0"", ""description"": """", ""main"": ""test.js"", ""scripts"": { ""test"": ""jest"" }, ""devDependencies"": { ""jest"": ""^27.0.6"" } } ";
 
             using (StreamWriter writer = new StreamWriter(targetPath))
@@ -107,17 +109,17 @@ namespace executionenv
                 writer.Write(packageContent);
             }
 
-            using (StreamWriter writer = new StreamWriter("/tmp/jsenv/testClass.test.js"))
+            using (StreamWriter writer = new StreamWriter($"{_folder}/testClass.test.js"))
             {
                 writer.Write(unitTest.unitTest);
             }
-            BufferedCommandResult result = await Cli.Wrap("npm").WithArguments("test").WithWorkingDirectory("/tmp/jsenv").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync();
+            BufferedCommandResult result = await Cli.Wrap("npm").WithArguments("test").WithWorkingDirectory(_folder).WithValidation(CommandResultValidation.None).ExecuteBufferedAsync();
             return result.StandardError;
         }
 
         public async Task<string> execSecretUnitTest(AssignmentUnitTest unitTest)
         {
-            string targetPath = "/tmp/jsenv/package.json";
+            string targetPath = $"{_folder}/package.json";
             string packageContent = @"{""name"": ""jsenv"", ""version"": ""1.0.0"", ""description"": """", ""main"": ""test.js"", ""scripts"": { ""test"": ""jest"" }, ""devDependencies"": { ""jest"": ""^27.0.6"" } } ";
 
             using (StreamWriter writer = new StreamWriter(targetPath))
@@ -125,11 +127,11 @@ namespace executionenv
                 writer.Write(packageContent);
             }
 
-            using (StreamWriter writer = new StreamWriter("/tmp/jsenv/testClass.test.js"))
+            using (StreamWriter writer = new StreamWriter($"{_folder}/testClass.test.js"))
             {
                 writer.Write(unitTest.secretUnitTest);
             }
-            BufferedCommandResult result = await Cli.Wrap("npm").WithArguments("test").WithWorkingDirectory("/tmp/jsenv").WithValidation(CommandResultValidation.None).ExecuteBufferedAsync();
+            BufferedCommandResult result = await Cli.Wrap("npm").WithArguments("test").WithWorkingDirectory(_folder).WithValidation(CommandResultValidation.None).ExecuteBufferedAsync();
             return result.StandardError;
         }
 
