@@ -27,9 +27,6 @@ namespace api.Migrations
                 name: "FK_tbl_orphan_test_tbl_test_testid",
                 table: "tbl_orphan_test");
 
-            migrationBuilder.DropTable(
-                name: "AssignmentLanguageVersion");
-
             migrationBuilder.DropColumn(
                 name: "codeTemplate",
                 table: "tbl_language_version");
@@ -73,6 +70,9 @@ namespace api.Migrations
                 name: "languageVersionsid",
                 table: "tbl_assignment_unit_test",
                 newName: "languageID");
+
+            // the column held language version ids: each unit test takes its version's language
+            migrationBuilder.Sql(@"UPDATE tbl_assignment_unit_test ut SET ""languageID"" = lv.""languageID"" FROM tbl_language_version lv WHERE lv.id = ut.""languageID"";");
 
             migrationBuilder.RenameIndex(
                 name: "IX_tbl_assignment_unit_test_assignmentid",
@@ -128,6 +128,13 @@ namespace api.Migrations
                         principalColumn: "id",
                         onDelete: ReferentialAction.Cascade);
                 });
+
+            // each assignment keeps the languages of its language versions, and each user assignment takes one of them
+            migrationBuilder.Sql(@"INSERT INTO ""AssignmentLanguage"" (assignmentid, languagesid) SELECT DISTINCT alv.assignmentsid, lv.""languageID"" FROM ""AssignmentLanguageVersion"" alv JOIN tbl_language_version lv ON lv.id = alv.""availableLanguagesid"";");
+            migrationBuilder.Sql(@"UPDATE tbl_user_assignment ua SET ""languageID"" = (SELECT min(al.languagesid) FROM ""AssignmentLanguage"" al WHERE al.assignmentid = ua.""assigmentID"");");
+
+            migrationBuilder.DropTable(
+                name: "AssignmentLanguageVersion");
 
             migrationBuilder.CreateIndex(
                 name: "IX_tbl_user_assignment_languageID",
@@ -203,9 +210,6 @@ namespace api.Migrations
                 name: "FK_tbl_user_assignment_tbl_language_languageID",
                 table: "tbl_user_assignment");
 
-            migrationBuilder.DropTable(
-                name: "AssignmentLanguage");
-
             migrationBuilder.DropIndex(
                 name: "IX_tbl_user_assignment_languageID",
                 table: "tbl_user_assignment");
@@ -262,6 +266,9 @@ namespace api.Migrations
                 table: "tbl_assignment_unit_test",
                 newName: "languageVersionsid");
 
+            // the column held language ids: each unit test takes a version of its language
+            migrationBuilder.Sql(@"UPDATE tbl_assignment_unit_test ut SET ""languageVersionsid"" = (SELECT min(lv.id) FROM tbl_language_version lv WHERE lv.languageid = ut.""languageVersionsid"");");
+
             migrationBuilder.RenameIndex(
                 name: "IX_tbl_assignment_unit_test_assignmentID",
                 table: "tbl_assignment_unit_test",
@@ -302,6 +309,12 @@ namespace api.Migrations
                         principalColumn: "id",
                         onDelete: ReferentialAction.Cascade);
                 });
+
+            // each assignment keeps the versions of its languages
+            migrationBuilder.Sql(@"INSERT INTO ""AssignmentLanguageVersion"" (assignmentsid, ""availableLanguagesid"") SELECT al.assignmentid, lv.id FROM ""AssignmentLanguage"" al JOIN tbl_language_version lv ON lv.languageid = al.languagesid;");
+
+            migrationBuilder.DropTable(
+                name: "AssignmentLanguage");
 
             migrationBuilder.CreateIndex(
                 name: "IX_AssignmentLanguageVersion_availableLanguagesid",

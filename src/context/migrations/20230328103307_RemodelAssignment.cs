@@ -76,14 +76,6 @@ namespace api.Migrations
                 name: "PK_tbl_LanguageVersion",
                 table: "tbl_LanguageVersion");
 
-            migrationBuilder.DropColumn(
-                name: "created",
-                table: "tbl_Assignment");
-
-            migrationBuilder.DropColumn(
-                name: "submissionid",
-                table: "tbl_Assignment");
-
             migrationBuilder.RenameTable(
                 name: "tbl_Result",
                 newName: "tbl_result");
@@ -212,6 +204,17 @@ namespace api.Migrations
                 table: "tbl_user_assignment",
                 column: "submissionid");
 
+            // each stored assignment becomes the user assignment of the same id, which its attempts now name
+            migrationBuilder.Sql(@"INSERT INTO tbl_user_assignment (id, submissionid, created) SELECT id, submissionid, created FROM tbl_assignment; SELECT setval(pg_get_serial_sequence('tbl_user_assignment', 'id'), max(id)) FROM tbl_user_assignment;");
+
+            migrationBuilder.DropColumn(
+                name: "created",
+                table: "tbl_assignment");
+
+            migrationBuilder.DropColumn(
+                name: "submissionid",
+                table: "tbl_assignment");
+
             migrationBuilder.AddForeignKey(
                 name: "FK_tbl_assignment_tbl_orphan_test_OrphanTestid",
                 table: "tbl_assignment",
@@ -295,6 +298,23 @@ namespace api.Migrations
             migrationBuilder.DropForeignKey(
                 name: "FK_tbl_unit_test_tbl_assignment_assignmentid",
                 table: "tbl_unit_test");
+
+            migrationBuilder.AddColumn<DateTime>(
+                name: "created",
+                table: "tbl_assignment",
+                type: "timestamp with time zone",
+                nullable: false,
+                defaultValue: new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified));
+
+            migrationBuilder.AddColumn<int>(
+                name: "submissionid",
+                table: "tbl_assignment",
+                type: "integer",
+                nullable: false,
+                defaultValue: 0);
+
+            // each assignment takes back the submission and creation time of the user assignment of its id
+            migrationBuilder.Sql(@"UPDATE tbl_assignment a SET submissionid = ua.submissionid, created = ua.created FROM tbl_user_assignment ua WHERE ua.id = a.id;");
 
             migrationBuilder.DropTable(
                 name: "tbl_user_assignment");
@@ -394,20 +414,6 @@ namespace api.Migrations
                 name: "IX_tbl_language_version_languageid",
                 table: "tbl_LanguageVersion",
                 newName: "IX_tbl_LanguageVersion_languageid");
-
-            migrationBuilder.AddColumn<DateTime>(
-                name: "created",
-                table: "tbl_Assignment",
-                type: "timestamp with time zone",
-                nullable: false,
-                defaultValue: new DateTime(1, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified));
-
-            migrationBuilder.AddColumn<int>(
-                name: "submissionid",
-                table: "tbl_Assignment",
-                type: "integer",
-                nullable: false,
-                defaultValue: 0);
 
             migrationBuilder.AddPrimaryKey(
                 name: "PK_tbl_Result",
