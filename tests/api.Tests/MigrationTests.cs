@@ -66,13 +66,14 @@ namespace api.Tests
         }
 
         [Fact]
-        public void refactoredDB_gives_stored_unit_tests_assignments_and_user_assignments_their_languages_and_back()
+        public void refactoredDB_carries_the_languages_and_code_templates_of_stored_rows_and_back()
         {
             using var context = schemaBefore(refactoredDB);
-            // version 1 is of language 2 and version 2 of language 1, so a version id read as a language id links the wrong language
+            // version 1 is of language 2 and version 2 of language 1, so a version id read as a language id links the wrong language;
+            // ExecuteSqlRaw reads {{}} as {}
             context.Database.ExecuteSqlRaw("""
                 insert into tbl_language (id, name, "isDeleted") values (1, 'JavaScript', false), (2, 'Python', false);
-                insert into tbl_language_version (id, languageid, "versionCode", "versionName", "isDeleted") values (1, 2, 'py3', '3', false), (2, 1, 'node20', '20', false);
+                insert into tbl_language_version (id, languageid, "versionCode", "versionName", "codeTemplate", "isDeleted") values (1, 2, 'py3', '3', 'def add(a, b):', false), (2, 1, 'node20', '20', 'function add(a, b) {{}}', false);
                 insert into tbl_assignment (id, name, description, difficulty, released, "isDeleted") values (1, 'Add', '', 0, now(), false);
                 insert into "AssignmentLanguageVersion" (assignmentsid, "availableLanguagesid") values (1, 2);
                 insert into tbl_assignment_unit_test (id, assignmentid, "languageVersionsid", "unitTest", "isDeleted") values (1, 1, 2, '', false);
@@ -85,10 +86,12 @@ namespace api.Tests
             Assert.Equal(1, scalar(context, "select \"languageID\" from tbl_assignment_unit_test"));
             Assert.Equal(1, scalar(context, "select languagesid from \"AssignmentLanguage\" where assignmentid = 1"));
             Assert.Equal(1, scalar(context, "select \"languageID\" from tbl_user_assignment"));
+            Assert.Equal("function add(a, b) {}", scalar(context, "select \"codeTemplate\" from tbl_language where id = 1"));
 
             migrator.Migrate(remodelAssignment);
             Assert.Equal(2, scalar(context, "select \"languageVersionsid\" from tbl_assignment_unit_test"));
             Assert.Equal(2, scalar(context, "select \"availableLanguagesid\" from \"AssignmentLanguageVersion\" where assignmentsid = 1"));
+            Assert.Equal("function add(a, b) {}", scalar(context, "select \"codeTemplate\" from tbl_language_version where id = 2"));
         }
     }
 }

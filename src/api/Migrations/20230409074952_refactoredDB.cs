@@ -27,10 +27,6 @@ namespace api.Migrations
                 name: "FK_tbl_orphan_test_tbl_test_testid",
                 table: "tbl_orphan_test");
 
-            migrationBuilder.DropColumn(
-                name: "codeTemplate",
-                table: "tbl_language_version");
-
             migrationBuilder.RenameColumn(
                 name: "testid",
                 table: "tbl_orphan_test",
@@ -97,6 +93,13 @@ namespace api.Migrations
                 type: "text",
                 nullable: false,
                 defaultValue: "");
+
+            // each language takes the code template of its newest version
+            migrationBuilder.Sql(@"UPDATE tbl_language l SET ""codeTemplate"" = lv.""codeTemplate"" FROM tbl_language_version lv WHERE lv.id = (SELECT max(id) FROM tbl_language_version WHERE ""languageID"" = l.id);");
+
+            migrationBuilder.DropColumn(
+                name: "codeTemplate",
+                table: "tbl_language_version");
 
             migrationBuilder.AddColumn<string>(
                 name: "secretUnitTest",
@@ -219,10 +222,6 @@ namespace api.Migrations
                 table: "tbl_user_assignment");
 
             migrationBuilder.DropColumn(
-                name: "codeTemplate",
-                table: "tbl_language");
-
-            migrationBuilder.DropColumn(
                 name: "secretUnitTest",
                 table: "tbl_assignment_unit_test");
 
@@ -285,6 +284,13 @@ namespace api.Migrations
                 type: "text",
                 nullable: false,
                 defaultValue: "");
+
+            // each version takes the code template of its language
+            migrationBuilder.Sql(@"UPDATE tbl_language_version lv SET ""codeTemplate"" = l.""codeTemplate"" FROM tbl_language l WHERE l.id = lv.languageid;");
+
+            migrationBuilder.DropColumn(
+                name: "codeTemplate",
+                table: "tbl_language");
 
             migrationBuilder.CreateTable(
                 name: "AssignmentLanguageVersion",
