@@ -77,6 +77,7 @@ namespace executionenv
                 finishedResult.complete = Complete.COMPILE_FAILED;
                 finishedResult.output = result.StandardError;
             }
+            Directory.Delete(_folder, true);
             finishedResult.attemptID = attempt.id;
             finishedResult.runtime = (long)result.RunTime.TotalMilliseconds;
             finishedResult.DateExec = DateTime.UtcNow;
